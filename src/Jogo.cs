@@ -105,6 +105,7 @@ public class Jogo : MonoBehaviour
 
     private void Start()
     {
+        CalmezoAPI.jogo = this;
         totalMovimentosComputador = 0;
         // Pausing in the background lets OnApplicationFocus drive the leave/return protocol.
         Application.runInBackground = false;
@@ -559,6 +560,8 @@ public class Jogo : MonoBehaviour
         manager.Socket.On("rdis", OnRdis);
         manager.Socket.On("saldo", OnSaldo);
         manager.Socket.On("semsaldo", onSemSaldo);
+        manager.Socket.On("alerta", OnAlerta);
+        manager.Socket.On("erroApi", OnErroApi);
         manager.Open();
     }
 

@@ -250,7 +250,8 @@ namespace Dama
 					this.isJump = false;
 				}
 			} else {
-				if  (this.fromRow -this.toRow >= 2 || this.fromRow -toRow <= -2) {
+				// A long king move that took nothing has no captured square to put back.
+				if  (this.isJump && (this.fromRow -this.toRow >= 2 || this.fromRow -toRow <= -2)) {
 					pieces [this.jumpRow] [this.jumpCol] = this.eatenPiece;
 					this.eatenPiece = PieceType.NULL;
 					this.isJump = false;
