@@ -43,6 +43,7 @@ namespace Facebook.Unity
 
         public static void Init(InitDelegate onInit, HideUnityDelegate onHide = null, string authResponse = null)
         {
+            if (IsInitialized) { Debug.LogWarning("FB.Init has been called already"); return; }
             Engine.Post(() => { IsInitialized = true; onInit?.Invoke(); });
         }
 

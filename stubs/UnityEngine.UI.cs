@@ -7,11 +7,32 @@ using System.Linq;
 
 namespace UnityEngine.Events
 {
+    /// <summary>
+    /// Listeners added at run time, and persistent calls (an object's method by name, with its
+    /// arguments) as a scene holds them; cloning an object points its calls at the clone.
+    /// </summary>
     public class UnityEvent
     {
         readonly List<Action> listeners = new List<Action>();
+        readonly List<(Object target, string method, object[] args)> calls = new List<(Object, string, object[])>();
         public void AddListener(Action a) => listeners.Add(a);
-        public void Invoke() { foreach (var a in listeners.ToList()) a(); }
+        public void AddPersistentListener(Object target, string method, params object[] args) => calls.Add((target, method, args));
+
+        public void Invoke()
+        {
+            foreach (var a in listeners.ToList()) a();
+            foreach (var (target, method, args) in calls.ToList())
+                target.GetType().GetMethods().First(m => m.Name == method && m.GetParameters().Length == args.Length).Invoke(target, args);
+        }
+
+        internal UnityEvent Remapped(Dictionary<Object, Object> map)
+        {
+            var copy = new UnityEvent();
+            copy.listeners.AddRange(listeners);
+            foreach (var (target, method, args) in calls)
+                copy.calls.Add((map.TryGetValue(target, out var t) ? t : target, method, args));
+            return copy;
+        }
     }
 
     public class UnityEvent<T>
@@ -59,7 +80,7 @@ namespace UnityEngine.UI
         public List<UIVertex> vertices = new List<UIVertex>();
         public RectTransform rectTransform => (RectTransform)transform;
 
-        internal void ResetState() { vertices = new List<UIVertex>(); }
+        internal void ResetMesh() { vertices = new List<UIVertex>(); }
 
         /// <summary>Rebuilds the mesh and lets the object's mesh effects modify it.</summary>
         public void SetVerticesDirty()
