@@ -100,6 +100,8 @@ public static class Scenes
 
     static void Dama()
     {
+        // The setting that points the game's socket at the stand-in server.
+        CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetString("servidor", BestHTTP.Server.Address + "/socket.io/");
         Transform canvas = Canvas();
         var jogo = Add<Jogo>("Jogo", canvas);
         var perfil = Window("_telaPerfil", jogo.transform);

@@ -34,6 +34,7 @@ namespace BestHTTP
     public class HTTPResponse
     {
         public int StatusCode;
+        public string Name = "";
         public byte[] Data;
         public bool IsSuccess => StatusCode >= 200 && StatusCode < 300;
         public string DataAsText => System.Text.Encoding.UTF8.GetString(Data);
@@ -42,7 +43,7 @@ namespace BestHTTP
         {
             get
             {
-                var tex = new Texture2D(0, 0);
+                var tex = new Texture2D(0, 0) { name = Name };
                 tex.LoadImage(Data);
                 return tex;
             }
@@ -88,7 +89,7 @@ namespace BestHTTP
                     }
                     else if (fields.Count > 0) message.Content = new FormUrlEncodedContent(fields);
                     var reply = await Server.client.SendAsync(message);
-                    response = new HTTPResponse { StatusCode = (int)reply.StatusCode, Data = await reply.Content.ReadAsByteArrayAsync() };
+                    response = new HTTPResponse { StatusCode = (int)reply.StatusCode, Data = await reply.Content.ReadAsByteArrayAsync(), Name = uri.Segments.Last() };
                     State = HTTPRequestStates.Finished;
                 }
                 catch (Exception e)
@@ -257,8 +258,11 @@ namespace UnityEngine
         public string error { get; private set; }
         public byte[] bytes = new byte[0];
 
+        readonly string url;
+
         public WWW(string url)
         {
+            this.url = url;
             Task.Run(async () =>
             {
                 try
@@ -280,7 +284,7 @@ namespace UnityEngine
         {
             get
             {
-                var tex = new Texture2D(8, 8);
+                var tex = new Texture2D(8, 8) { name = url.Substring(url.LastIndexOf('/') + 1) };
                 tex.LoadImage(bytes);
                 return tex;
             }
