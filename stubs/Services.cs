@@ -38,7 +38,7 @@ namespace Facebook.Unity
     /// </summary>
     public static class FB
     {
-        public static bool IsInitialized { get; private set; }
+        public static bool IsInitialized { get; internal set; }
         public static bool IsLoggedIn => PlayerPrefs.GetString("fb_token") != "";
 
         public static void Init(InitDelegate onInit, HideUnityDelegate onHide = null, string authResponse = null)
@@ -223,7 +223,7 @@ namespace GoogleMobileAds.Api
     /// <summary>The rewarded video: loads, plays and rewards 50 coins.</summary>
     public class RewardBasedVideoAd
     {
-        public static RewardBasedVideoAd Instance { get; } = new RewardBasedVideoAd();
+        public static RewardBasedVideoAd Instance { get; internal set; } = new RewardBasedVideoAd();
         bool loaded;
         public event EventHandler<EventArgs> OnAdLoaded, OnAdOpening, OnAdStarted, OnAdClosed, OnAdLeavingApplication;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
