@@ -141,13 +141,13 @@ public static class Scenes
         var tabuleiro = Obj("_tabuleiro", telaJogo).transform;
         var gameOver = Window("_janelaGameOver", telaJogo);
         var dados = Obj("_dadosPartidaOnline", gameOver).transform;
-        var desafio = Window("_janelaDesafio", t);
-        var verificando = Window("_janelaVerificandoDisponibilidade", t);
+        var desafio = Window("_janelaDesafio", perfil);
+        var verificando = Window("_janelaVerificandoDisponibilidade", perfil);
         var alerta = Window("_telaAlerta", t);
-        var aguardeAdversario = Window("_telaAguardeAdversario", t);
+        var aguardeAdversario = Window("_telaAguardeAdversario", perfil);
         var places = new Dictionary<string, Transform>();
         void Put(Transform window, params string[] fields) { foreach (var f in fields) places[f] = window; }
-        Put(perfil, "_nomePerfil", "_saldo", "_fotoPerfil", "_imgProgressoNivel", "_txtNivel", "botaoLoja");
+        Put(perfil, "_nomePerfil", "_saldo", "_fotoPerfil", "_imgProgressoNivel", "_txtNivel", "botaoLoja", "_janelaDesafioCancelado");
         Put(telaJogo, "jogo_progresso", "jogo_turno", "jogo_nome_0", "jogo_movimentos_0", "jogo_pecas_0", "jogo_foto_0",
             "jogo_nome_1", "jogo_movimentos_1", "jogo_pecas_1", "jogo_foto_1", "_tempoJogo", "_janelaMenuEmJogo");
         Put(gameOver, "_textoVitoria", "_textoDerrota", "_tempoTotalJogo");
@@ -171,9 +171,11 @@ public static class Scenes
         jogo.pedraTemp = Enumerable.Range(0, 5).Select(i => Obj("pedraTemp" + i, jogo.boxTabuleiro.transform, false)).ToArray();
         jogo._somMovimento = Enumerable.Range(0, 3).Select(i => new AudioClip { name = "_somMovimento" + i }).ToArray();
         jogo._fotosRobos = Images("_fotoRobo", 3, t);
-        jogo.controleAvatar = Add<ControlAvatars>("controleAvatar", t, false);
+        jogo.controleAvatar = Add<ControlAvatars>("controleAvatar", perfil, false);
         Fill(jogo.controleAvatar);
-        jogo._janelaAmigos = Friends(t, jogo).gameObject;
+        jogo._janelaAmigos = Friends(perfil, jogo).gameObject;
+        // The profile's buttons that open a window.
+        OnClick(Obj("botaoAmigos", perfil), jogo._janelaAmigos, "SetActive", true);
         Fill(jogo, t, places);
 
         // API's screens, and the forms' fields at the paths Cadastrar and Login find them by.

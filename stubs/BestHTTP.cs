@@ -234,16 +234,20 @@ namespace BestHTTP.SocketIO
             foreach (var h in list.ToList()) Engine.Run(() => h(this, new Packet(eventName), args));
         }
 
+        /// <summary>Sends in the order emitted.</summary>
         public Socket Emit(string eventName, params object[] args)
         {
             var client = manager.client;
-            Task.Run(async () =>
-            {
-                try { await client.EmitAsync(eventName, args); }
-                catch (Exception e) { Engine.Post(() => Debug.Log("Emit " + eventName + ": " + e.Message)); }
-            });
+            lock (handlers)
+                sending = sending.ContinueWith(async _ =>
+                {
+                    try { await client.EmitAsync(eventName, args); }
+                    catch (Exception e) { Engine.Post(() => Debug.Log("Emit " + eventName + ": " + e.Message)); }
+                }).Unwrap();
             return this;
         }
+
+        Task sending = Task.CompletedTask;
 
         public void Disconnect() => manager.Close();
     }

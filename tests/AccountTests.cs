@@ -6,11 +6,11 @@ using Xunit;
 [Collection("server")]
 public class AccountTests
 {
-    static string SignUp(string senha2 = "segredo")
+    internal static string SignUp(string senha2 = "segredo", string nome = "Ana")
     {
         string email = Guid.NewGuid().ToString("N") + "@damas.test";
         Player.Do("call API.abrirJanelaCadastro");
-        Player.Do("type InputCadastroNome Ana");
+        Player.Do("type InputCadastroNome " + nome);
         Player.Do("type InputCadastroEmail " + email);
         Player.Do("type InputCadastroSenha segredo");
         Player.Do("type InputCadastroSenha2 " + senha2);
@@ -18,7 +18,37 @@ public class AccountTests
         return email;
     }
 
-    static bool ProfileShown() => Scene.Shows("_nomePerfil \"Ana\"") && Scene.Shows("_saldo \"1000\"") && Scene.Shows("_txtNivel \"LV 1\"");
+    [Fact]
+    public void StartShowsTheLoginScreenTheMenuAndTheLanguage()
+    {
+        Scene.Start("Dama");
+        Assert.True(Scene.Shows("_telaLogin") && Scene.Shows("_telaMenu") && Scene.Shows("_idioma \"en\""));
+        Assert.True(Scene.Logged("Firebase Messaging Initialized") && Scene.Logged("Ads initialized") && Facebook.Unity.FB.IsInitialized);
+    }
+
+    [Fact]
+    public void FacebookLogInReachesTheProfileAndLogOutEndsAtTheLogin()
+    {
+        string nome = "Fb" + Guid.NewGuid().ToString("N").Substring(0, 6);
+        Environment.SetEnvironmentVariable("FACEBOOK_USER", nome);
+        try
+        {
+            Scene.Start("Dama");
+            Player.Do("call API.loginFacebook");
+            Player.Run(0.1f);
+            Assert.True(Facebook.Unity.FB.IsLoggedIn);
+            Player.Do("call Jogo.logarFacebook");
+            Assert.True(Scene.Until(() => Scene.Shows("_nomePerfil \"" + nome + "\"")));
+            Assert.True(Scene.Logged("Login via facebook"));
+            Player.Do("call API.logout");
+            Player.Run(0.1f);
+            Assert.False(Facebook.Unity.FB.IsLoggedIn);
+            Assert.True(Scene.Shows("_telaLogin"));
+        }
+        finally { Environment.SetEnvironmentVariable("FACEBOOK_USER", null); }
+    }
+
+    internal static bool ProfileShown() => Scene.Shows("_nomePerfil \"Ana\"") && Scene.Shows("_saldo \"1000\"") && Scene.Shows("_txtNivel \"LV 1\"");
 
     [Fact]
     public void SignUpShowsTheServersErrorThenFillsTheProfile()

@@ -9,6 +9,7 @@ using Xunit;
 public sealed class Server : IDisposable
 {
     readonly Process node;
+    public readonly string Address;
 
     public Server()
     {
@@ -16,10 +17,12 @@ public sealed class Server : IDisposable
         int port = 3100 + Environment.ProcessId % 800;
         var start = new ProcessStartInfo("node", Path.Combine(root, "stubs/server/server.js")) { RedirectStandardOutput = true };
         start.Environment["PORT"] = "" + port;
-        start.Environment["BOT_WAIT"] = "1";
+        start.Environment["BOT_WAIT"] = "3";
+        start.Environment["VERSAO_MINIMA"] = "1";
         start.Environment["TEMPO_DESAFIO"] = "5";
         node = Process.Start(start);
-        Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:" + port);
+        Address = "http://127.0.0.1:" + port;
+        Environment.SetEnvironmentVariable("GAME_SERVER", Address);
         using var client = new HttpClient();
         for (int i = 0; i < 100; i++)
         {

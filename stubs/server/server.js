@@ -16,10 +16,10 @@
 //   GET /me/friends?access_token=fb:NAME -> {data: [{id, name}]}, the other sign-in accounts
 //   GET any other path: a photo (a blank placeholder unless the player uploaded one)
 // Socket events, client -> server (server -> client):
-//   login (fbToken, push, versao, codigoVersao)            -> logado (facebook, nome, id, 0, saldo, pontos, foto)
+//   login (fbToken | token, push, versao, codigoVersao)    -> logado (facebook, nome, id, 0, saldo, pontos, foto)
 //   loginToken (id, token, push, versao, codigoVersao)     -> logado, or erroApi ("login", mensagem)
 //                                                             alerta (tipo, ok, cancelar, titulo, texto, link, foto, reset)
-//                                                             when versao is older than VERSAO_ATUAL
+//                                                             when codigoVersao is below VERSAO_MINIMA
 //   saldo                                                  -> saldo (saldo)
 //   entrarPartida (regra, jogadores, aposta)               -> semsaldo (saldo, aposta) | aj ([jogador, jogador]);
 //                                                             then comecar ([jogadores], regra, idPartida, comeca, bot)
@@ -200,32 +200,34 @@ function fim(p, vencedor) {
 
 const numeroDe = (p, conta) => p.contas.indexOf(conta);
 
-function logado(socket, conta, versao) {
+function logado(socket, conta, codigoVersao) {
   conta.socket = socket;
   socket.conta = conta;
   socket.emit('logado', conta.facebook, conta.nome, conta.id, 0, conta.saldo, conta.pontos, '');
-  if (process.env.VERSAO_ATUAL && versao !== process.env.VERSAO_ATUAL)
-    socket.emit('alerta', 1, 'Atualizar', 'Depois', 'Nova versão', 'Há uma nova versão do jogo: ' + process.env.VERSAO_ATUAL, '', '', 0);
+  if (+codigoVersao < +(process.env.VERSAO_MINIMA || 0))
+    socket.emit('alerta', 1, 'Atualizar', 'Depois', 'Nova versão', 'Há uma nova versão do jogo.', '', '', 0);
 }
 
 io.on('connection', (socket) => {
-  socket.on('login', (fbToken, push, versao) => {
+  // A sign-in token ("fb:NAME"), or the game's own token.
+  socket.on('login', (fbToken, push, versao, codigoVersao) => {
+    if (porToken(fbToken)) return logado(socket, porToken(fbToken), codigoVersao);
     const nome = String(fbToken || '').replace(/^fb:/, '');
     if (!String(fbToken).startsWith('fb:') || !nome) return socket.emit('erroApi', 'login', 'Sessão do Facebook inválida');
     const id = facebookId(nome);
-    logado(socket, porFacebook(id) || novaConta(nome, '', '', id), versao);
+    logado(socket, porFacebook(id) || novaConta(nome, '', '', id), codigoVersao);
   });
-  socket.on('loginToken', (id, token, push, versao) => {
+  socket.on('loginToken', (id, token, push, versao, codigoVersao) => {
     const conta = contas.get(id);
     if (!conta || conta.token !== token) return socket.emit('erroApi', 'login', 'Token inválido');
-    logado(socket, conta, versao);
+    logado(socket, conta, codigoVersao);
   });
   socket.on('saldo', () => socket.conta && socket.emit('saldo', socket.conta.saldo));
 
   socket.on('entrarPartida', (regra, jogadores, aposta) => {
     const conta = socket.conta;
     if (!conta) return socket.emit('erroApi', 'login', 'Entre novamente');
-    if (conta.partida) return socket.emit('erroApi', 'partida', 'Você já está em uma partida');
+    if (conta.partida || esperando.some((e) => e.conta === conta)) return socket.emit('erroApi', 'partida', 'Você já está em uma partida');
     aposta = parseInt(aposta, 10) || 0;
     if (conta.saldo < aposta) return socket.emit('semsaldo', conta.saldo, aposta);
     const outro = esperando.findIndex((e) => e.regra === regra && e.aposta === aposta && e.conta !== conta);
