@@ -171,7 +171,8 @@ public static class Player
         var text = o.GetComponent<Text>();
         if (text != null) parts.Add("\"" + text.text + "\"");
         var image = o.GetComponent<Image>();
-        if (image != null && image.sprite != null && image.sprite.name != o.name) parts.Add("[" + image.sprite.name + "]");
+        if (image != null && image.sprite != null && image.sprite.name != o.name)
+            parts.Add("[" + (image.sprite.name != "" || image.sprite.texture == null ? image.sprite.name : image.sprite.texture.width + "x" + image.sprite.texture.height) + "]");
         if (image != null && image.fillAmount < 1) parts.Add("fill " + image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));
         var input = o.GetComponent<InputField>();
         if (input != null) parts.Add("[" + input.text + "]");

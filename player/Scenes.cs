@@ -272,7 +272,8 @@ public static class Scenes
         }).ToArray();
         roleta._janelaRoletaVip = vip != null ? vip._janelaRoleta : janela.gameObject;
         roleta._efeitoRoletaVip = vip != null ? vip._efeitoRoletaVip : Obj("_efeitoRoletaVip", janela, false);
-        Fill(roleta, janela);
+        roleta._boxTempoGiroGratis = Obj("_boxTempoGiroGratis", janela, false);
+        Fill(roleta, janela, new Dictionary<string, Transform> { ["_tempoGiro"] = roleta._boxTempoGiroGratis.transform });
         return roleta;
     }
 

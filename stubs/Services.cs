@@ -1,6 +1,6 @@
 // Stand-ins for the outside services the game calls: the Facebook SDK (sign-in, friends, share),
 // Firebase (App, Analytics, Messaging, RemoteConfig), Google Mobile Ads (banner, interstitial,
-// rewarded video) and Unity IAP (UnityEngine.Purchasing). Plain: they answer on the frame loop.
+// rewarded video) and Unity IAP (UnityEngine.Purchasing, prices from STORE_PRICES). Plain: they answer on the frame loop.
 // The sign-in's graph calls go to the stand-in server; the billing answers unpaid unless a test
 // sets Billing.paid.
 using System;
@@ -326,10 +326,15 @@ namespace UnityEngine.Purchasing
                 all = builder.ids.Select(id => new Product
                 {
                     definition = new ProductDefinition { id = id },
-                    metadata = new ProductMetadata { localizedTitle = id },
+                    metadata = new ProductMetadata { localizedTitle = id, localizedPriceString = Price(id) },
                 }).ToArray()
             };
         }
+
+        /// <summary>The store's price of a product, from the setting STORE_PRICES ("id=price;id=price").</summary>
+        static string Price(string id) =>
+            (Environment.GetEnvironmentVariable("STORE_PRICES") ?? "").Split(';').Select(p => p.Split('=', 2))
+                .Where(p => p.Length == 2 && p[0].Trim() == id).Select(p => p[1].Trim()).FirstOrDefault();
 
         internal static void Start(IStoreListener listener, ConfigurationBuilder builder)
         {
