@@ -127,7 +127,8 @@ public static class Player
     {
         int dot = target.LastIndexOf('.');
         string who = target.Substring(0, dot), method = target.Substring(dot + 1);
-        var components = Engine.Objects.Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<MonoBehaviour>())
+        // Active objects first; a button may call a method of an inactive one, as a dialog's Open.
+        var components = Engine.Objects.OrderBy(o => !o.activeInHierarchy).SelectMany(o => o.GetComponents<MonoBehaviour>())
             .Where(c => c.name == who || c.GetType().Name == who);
         foreach (var c in components)
         {
@@ -137,7 +138,7 @@ public static class Player
             m.Invoke(c, values);
             return;
         }
-        throw new ArgumentException("no active " + who + " with " + method + "(" + args.Length + " arguments)");
+        throw new ArgumentException("no " + who + " with " + method + "(" + args.Length + " arguments)");
     }
 
     public static void Press(string name)
@@ -180,6 +181,12 @@ public static class Player
         if (toggle != null) parts.Add(toggle.isOn ? "(on)" : "(off)");
         var slider = o.GetComponent<Slider>();
         if (slider != null) parts.Add("= " + slider.value.ToString(CultureInfo.InvariantCulture));
+        var animator = o.GetComponent<Animator>();
+        if (animator != null && animator.state != "") parts.Add("(" + animator.state + ")");
+        var renderer = o.GetComponent<Renderer>();
+        if (renderer?.material.mainTexture != null) parts.Add("[texture " + renderer.material.mainTexture.width + "x" + renderer.material.mainTexture.height + "]");
+        if (o.GetComponent<BaseMeshEffect>() != null && text != null)
+            parts.Add("vertex colours " + string.Join(" ", text.vertices.Take(4).Select(v => "#" + Hex(v.color.r) + Hex(v.color.g) + Hex(v.color.b))));
         var t = o.transform;
         if (t.localPosition.x != 0 || t.localPosition.y != 0 || t.localPosition.z != 0) parts.Add("pos " + t.localPosition);
         if (t.eulerAngles.x != 0 || t.eulerAngles.y != 0 || t.eulerAngles.z != 0) parts.Add("rot " + t.eulerAngles);
@@ -190,6 +197,8 @@ public static class Player
         foreach (Transform child in o.transform)
             if (child.gameObject.activeSelf) Print(child.gameObject, depth + 1, sb);
     }
+
+    static string Hex(float f) => ((int)Math.Round(f * 255)).ToString("X2");
 
     /// <summary>
     /// The 8x8 board, row by row: x and o for player 1's and player 2's men, X and O for kings, .

@@ -30,7 +30,7 @@ public static class Scenes
             case "UIEffectDialogDemo": Dialog(); break;
             case "EnhancedScrollerDemos": ScrollerDemos(); break;
             case "SimplyCameraExample": Camera(); break;
-            case "Teste": Fill(Add<Teste>("Teste", null), Canvas()); break;
+            case "Teste": Teste(); break;
             default: Debug.LogError("No scene " + name); break;
         }
         Engine.EndLoad();
@@ -342,6 +342,24 @@ public static class Scenes
         var remote = Add<EnhancedScrollerDemos.RemoteResourcesDemo.CellView>("RemoteResourcesDemo", demos);
         Fill(remote);
         remote.defaultSprite = new Sprite { name = "defaultSprite" };
+        // The demos' controllers hand each cell view its data.
+        Engine.Post(() =>
+        {
+            demos.Find("SuperSimpleDemo").GetComponent<EnhancedScrollerDemos.SuperSimpleDemo.CellView>().SetData(new EnhancedScrollerDemos.SuperSimpleDemo.Data { someText = "Lorem ipsum" });
+            demos.Find("JumpToDemo").GetComponent<EnhancedScrollerDemos.JumpToDemo.CellView>().SetData(new EnhancedScrollerDemos.JumpToDemo.Data { cellText = "Cell Data Index 42" });
+            multiple.Find("Header").GetComponent<EnhancedScrollerDemos.MultipleCellTypesDemo.CellViewHeader>().SetData(new EnhancedScrollerDemos.MultipleCellTypesDemo.HeaderData { category = "Best scores" });
+            multiple.Find("Row").GetComponent<EnhancedScrollerDemos.MultipleCellTypesDemo.CellViewRow>().SetData(
+                new EnhancedScrollerDemos.MultipleCellTypesDemo.RowData { userName = "Ana", userAvatarSpritePath = "avatar", userHighScore = 1234567 });
+            multiple.Find("Footer").GetComponent<EnhancedScrollerDemos.MultipleCellTypesDemo.CellViewFooter>().SetData(new EnhancedScrollerDemos.MultipleCellTypesDemo.FooterData());
+            remote.SetData(new EnhancedScrollerDemos.RemoteResourcesDemo.Data { imageUrl = "http://images.local/demo.png", imageDimensions = new Vector2(1, 1) });
+        });
+    }
+
+    static void Teste()
+    {
+        var teste = Add<Teste>("Teste", null);
+        teste.canvas = Canvas().GetComponent<Canvas>();
+        Fill(teste, teste.canvas.transform);
     }
 
     static void Camera()
