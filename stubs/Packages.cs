@@ -90,7 +90,7 @@ namespace I2.MiniGames
     {
         public float spinSeconds = 3;
         public UnityEvent<int> OnRewardSelected = new UnityEvent<int>();
-        public bool spinning;
+        bool spinning;
 
         public void StartSpinning()
         {
@@ -138,8 +138,7 @@ namespace EnhancedUI.EnhancedScroller
 
     public class EnhancedScrollerCellView : MonoBehaviour
     {
-        public string cellIdentifier;
-        public int dataIndex, cellIndex;
+        public int dataIndex;
         public bool active;
     }
 
@@ -171,7 +170,6 @@ namespace EnhancedUI.EnhancedScroller
             {
                 var cell = Delegate.GetCellView(this, i, i);
                 cell.dataIndex = i;
-                cell.cellIndex = i;
                 cell.active = true;
                 cells.Add(cell);
                 cellViewVisibilityChanged?.Invoke(cell);
@@ -237,7 +235,7 @@ namespace Coffee.UIExtensions
     /// <summary>Captures the screen behind a dialog into its texture.</summary>
     public class UIEffectCapturedImage : RawImage
     {
-        public int captures;
+        int captures;
         public void Capture()
         {
             captures++;

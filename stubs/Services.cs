@@ -189,18 +189,17 @@ namespace GoogleMobileAds.Api
         public static void Initialize(string appId) => Debug.Log("Ads initialized");
     }
 
-    /// <summary>A banner: shown at once; the last one shown is kept for the screen.</summary>
+    /// <summary>A banner: shown at once.</summary>
     public class BannerView
     {
-        public static BannerView shown;
-        public readonly AdSize size;
+        readonly AdSize size;
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         public BannerView(string unitId, AdSize size, AdPosition position) { this.size = size; }
 
         public void LoadAd(AdRequest request)
         {
-            Engine.Post(() => { shown = this; Debug.Log("Banner " + size); OnAdLoaded?.Invoke(this, EventArgs.Empty); });
+            Engine.Post(() => { Debug.Log("Banner " + size); OnAdLoaded?.Invoke(this, EventArgs.Empty); });
         }
     }
 

@@ -155,11 +155,10 @@ namespace UnityEngine.UI
     {
         public float minValue = 0, maxValue = 1;
         float value_;
-        public UnityEvent<float> onValueChanged = new UnityEvent<float>();
         public float value
         {
             get => value_;
-            set { value_ = Math.Clamp(value, minValue, maxValue); onValueChanged.Invoke(value_); }
+            set => value_ = Math.Clamp(value, minValue, maxValue);
         }
     }
 
@@ -167,7 +166,6 @@ namespace UnityEngine.UI
     {
         bool isOn_;
         ToggleGroup group_;
-        public UnityEvent<bool> onValueChanged = new UnityEvent<bool>();
 
         public ToggleGroup group
         {
@@ -185,7 +183,6 @@ namespace UnityEngine.UI
                 isOn_ = value;
                 if (value && group_ != null)
                     foreach (var t in group_.toggles.Where(t => t != this)) t.isOn = false;
-                onValueChanged.Invoke(value);
             }
         }
     }
