@@ -252,7 +252,7 @@ namespace GoogleMobileAds.Api
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable }
+    public enum ProductType { Consumable }
     public enum PurchaseProcessingResult { Complete, Pending }
     public enum InitializationFailureReason { AppNotKnown, PurchasingUnavailable, NoProductsAvailable }
     public enum PurchaseFailureReason { PurchasingUnavailable, PaymentDeclined, UserCancelled, Unknown }
