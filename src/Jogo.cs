@@ -1215,7 +1215,9 @@ public class Jogo : MonoBehaviour
                 int r2 = int.Parse(_dados[2]);
                 int c2 = int.Parse(_dados[3]);
                 setSelectedPiece(r1, c1);
-                movimentosLegais = board.getLegalMoves(turn);
+                // In the middle of a capture chain the next capture is checked against the
+                // continuations from the landing square, as isHadAnotherJump does for own chains.
+                movimentosLegais = board.currentMove != null && board.currentMove.isJump ? board.getLegalJumpsFrom(turn, board.currentMove) : board.getLegalMoves(turn);
                 board.selectPiece(r1, c1);
                 realizarMovimento(r2, c2, false, idjogador);
             }

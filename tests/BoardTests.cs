@@ -60,13 +60,19 @@ public class BoardTests
     }
 
     [Fact]
-    public void GreedyRuleKeepsOnlyTheCaptureThatGoesOn()
+    public void GreedyRuleKeepsOnlyTheStartsOfTheLongestChains()
     {
-        var layout = new[] { (2, 2, P1), (3, 3, P2), (5, 5, P2), (0, 4, P1), (1, 5, P2) };
+        var layout = new List<(int, int, PieceType)> { (0, 0, P1), (7, 1, P1), (1, 1, P2), (3, 3, P2), (6, 2, P2), (6, 4, P2), (6, 6, P2) };
         Rules(greedy: false);
-        Assert.Equal(2, Moves(With(layout), Board.Turn.PLAYER_1).Count);
-        Rules(greedy: true);
-        Assert.Equal(new[] { "from:2,2 to:4,4" }, Moves(With(layout), Board.Turn.PLAYER_1));
+        Assert.Equal(2, Moves(With(layout.ToArray()), Board.Turn.PLAYER_1).Count);
+        Rules(longMove: true, greedy: true, backward: true);
+        var board = With(layout.ToArray());
+        Assert.Equal(new[] { "from:7,1 to:5,3" }, Moves(board, Board.Turn.PLAYER_1));
+        board.selectPiece(7, 1);
+        Assert.True(board.checkMove(5, 3));
+        Assert.Equal("from:5,3 to:7,5", Assert.Single(board.getLegalJumpsFrom(Board.Turn.PLAYER_1, board.currentMove)).ToString());
+        layout.Remove((6, 6, P2));
+        Assert.Equal(2, Moves(With(layout.ToArray()), Board.Turn.PLAYER_1).Count);
     }
 
     [Fact]

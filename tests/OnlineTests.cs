@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using Xunit;
@@ -68,6 +69,36 @@ public class OnlineTests
         bia.Do("wait 1", "screen");
         Assert.True(bia.WaitFor("_textoVitoria"));
         Assert.Contains("_pontosGanhos \"20\"", bia.Output);
+    }
+
+    [Fact]
+    public void UnderTheBrazilianRuleACaptureChainShowsWholeOnTheOtherBoard()
+    {
+        string[] brasileira = { "call API.abrirJanelaConfiguracoes", "toggle Brasileira", "call Configuracoes.salvar", "call Jogo.comecarJogoOnline 100" };
+        using var bia = new OtherPlayer();
+        SignUp(bia, "Bia");
+        bia.Do(brasileira);
+        Assert.True(bia.WaitFor("Aguardar Jogadores"));
+        Profile("Ana");
+        foreach (var line in brasileira) Player.Do(line);
+        Assert.True(bia.WaitFor("Vamos começar"));
+        char At(int r, int c) => Player.Board().Split('\n')[r + 1][3 + 2 * c];
+        bool Turns(int n) { lock (Engine.log) return Engine.log.Count(l => l.Contains("Mudei a vez para : 1")) == n; }
+
+        bia.Do("tap 0,2", "tap 1,3");
+        Assert.True(Scene.Until(() => At(1, 3) == 'x' && Turns(1)));
+        Player.Do("tap 1,5");
+        Player.Do("tap 2,4");
+        Assert.True(bia.WaitFor("Mudei a vez para : 0"));
+        bia.Do("wait 1", "tap 1,1", "tap 0,2");
+        Assert.True(Scene.Until(() => At(0, 2) == 'x' && Turns(2)));
+        Player.Do("tap 3,5");
+        Player.Do("tap 4,4");
+        Assert.True(bia.WaitFor("Mudei a vez para : 0"));
+        bia.Do("wait 1", "tap 1,3", "tap 3,5", "tap 5,3");
+        Assert.True(Scene.Until(() => At(5, 3) == 'x' && Turns(3)));
+        Assert.Equal("....", "" + At(1, 3) + At(2, 4) + At(3, 5) + At(4, 4));
+        Assert.False(Scene.Logged("PROIBIDO") || Scene.Logged("FORA DE SINCRONISMO"));
     }
 
     [Fact]

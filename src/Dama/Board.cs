@@ -690,8 +690,8 @@ namespace Dama
                 }
             }
 
-            // Greedy filtering runs before plain moves are considered. If bestMoves is empty,
-            // meaning no capture can be continued, the full capture list is kept unchanged.
+            // Greedy filtering runs before plain moves are considered. bestMoves is empty only
+            // when there is no capture, and moves is then kept unchanged.
             if (Settings.greedyJump)
             {
                 List<Move> bestMoves = new List<Move>();
@@ -848,20 +848,18 @@ namespace Dama
             {
                 Move jump = tempJumps[i];
                 jump.perform(pieces);
-                // A capture that has no follow-up jump is never added, so mostJumps holds only
-                // captures that can be continued.
+                // A capture scores the pieces its longest chain takes. mostJumps keeps only the
+                // captures with the highest score, all of them when several tie.
                 List<Move> moves = getGreedyLegalJumps(turn, jump);
-                if (moves != null)
+                int depth = moves != null ? getMostGreedyJump(moves, jump, turn, 0) : 1;
+                if (depth > max)
                 {
-                    int depth = getMostGreedyJump(moves, jump, turn, 0);
-                    // With >= the list is not filtered to the best result. Any candidate whose
-                    // depth is at least the running maximum is appended, and earlier,
-                    // lower-scoring ones stay. For example, depths 1, 1, 2 add all three.
-                    if (depth >= max)
-                    {
-                        mostJumps.Add(jump);
-                        max = depth;
-                    }
+                    mostJumps.Clear();
+                    max = depth;
+                }
+                if (depth == max)
+                {
+                    mostJumps.Add(jump);
                 }
                 jump.undo(pieces);
             }
@@ -876,35 +874,25 @@ namespace Dama
         /// <param name="d"></param>
         internal virtual int getMostGreedyJump(List<Move> tempJumps, Move root, Turn turn, int d)
         {
-            // The search is capped: below depth 1 any further continuation scores a flat 1, so
-            // longer chains are not told apart.
-            if (d > 1)
-            {
-				return 1;
-            }
-			int max = int.MinValue;
+			int max = 0;
 
             for (int i = 0; i < tempJumps.Count; i++)
             {
                 Move jump = tempJumps[i];
                 jump.perform(pieces);
                 List<Move> moves = getGreedyLegalJumps(turn, jump);
-                if (moves != null)
+                int depth = moves != null ? getMostGreedyJump(moves, root, turn, d + 1) : 1;
+                if (depth > max)
                 {
-                    int depth = getMostGreedyJump(moves, root, turn, d + 1);
-                    if (depth > max)
-                    {
-                        // Each improving continuation is recorded on the root move through
-                        // addJumpMove, so the root collects steps from several branches.
-                        root.addJumpMove(jump);
-                        max = depth;
-                    }
+                    // Each improving continuation is recorded on the root move through
+                    // addJumpMove, so the root collects steps from several branches.
+                    root.addJumpMove(jump);
+                    max = depth;
                 }
                 jump.undo(pieces);
             }
-            // This returns int.MinValue when no continuation has a follow-up, and the caller
-            // compares that against its own maximum.
-            return max;
+            // The pieces taken by the capture that led here plus its longest continuation.
+            return max + 1;
         }
 
         /// <summary>
