@@ -103,7 +103,8 @@ public class Configuracoes : MonoBehaviour {
 		PlayerPrefs.SetInt("regraID", regraID);
 
         // The cast truncates, so only a full slider stores 1; 0.7 stores 0.
-        PlayerPrefs.SetInt ("audioAtivo", (int) _audio.value);
+        audioAtivo = (int) _audio.value;
+        PlayerPrefs.SetInt ("audioAtivo", audioAtivo);
 
 		_bandeiraMenu.sprite = _bandeiras [regraID].sprite;
 		_bandeiraPerfil.sprite = _bandeiras [regraID].sprite;

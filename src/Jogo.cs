@@ -208,9 +208,7 @@ public class Jogo : MonoBehaviour
         {
             float t = Time.time - startTime;
             string minutes = ((int)t / 60).ToString("00");
-            // Seconds are rounded rather than truncated, so the display can show "60" just before
-            // a minute rolls over.
-            string seconds = (t % 60).ToString("00");
+            string seconds = ((int)t % 60).ToString("00");
             _tempoJogo.text = minutes + ":" + seconds;
         }
     }
@@ -813,9 +811,8 @@ public class Jogo : MonoBehaviour
     private IEnumerator countDownDesafio()
     {
         int contarSegundos = segundosDesafio;
-        // The loop runs segundosDesafio+1 times but shows values from segundosDesafio-1 down to
-        // -1.
-        for (int i = segundosDesafio; i >= 0; i--)
+        // The loop runs segundosDesafio times and shows values from segundosDesafio-1 down to 0.
+        for (int i = segundosDesafio; i > 0; i--)
         {
             contarSegundos--;
             _tempoResponderDesafio.text = "" + contarSegundos;
@@ -1459,7 +1456,9 @@ public class Jogo : MonoBehaviour
         Log.d("Definir tipo " + tipo);
         // Rule set ids: 1 has no backward moves and no flying kings. 0 and 2 allow backward moves,
         // long moves and greedy capture. 3 has no greedy capture. 4 has no backward moves but does
-        // have long moves. Flags set by an earlier type are not cleared here.
+        // have long moves. The flags only some types set are cleared first.
+        Settings.isStraightCheckers = false;
+        Settings.isPolishCheckers = false;
         if (tipo == 1)
         {
             Settings.forceJump = true;
@@ -1732,9 +1731,7 @@ public class Jogo : MonoBehaviour
             pecaTemporaria.SetActive(true);
             isMoving = true;
             casaSelecionada.liberarCasa();
-            // Range with int limits excludes the maximum, so the last clip in _somMovimento is
-            // never picked.
-            playSom(_somMovimento[UnityEngine.Random.Range(0, _somMovimento.Length - 1)]);
+            playSom(_somMovimento[UnityEngine.Random.Range(0, _somMovimento.Length)]);
             casaSelecionada = local;
             // concluirMovimento runs at once and does not wait for the 0.5 s tween; the board
             // rebuild it starts waits 0.5 s for the same reason.

@@ -20,13 +20,26 @@ public class OfflineTests
         Player.Do("toggle Russa");
         Player.Do("slider _audio 0");
         Player.Do("call Configuracoes.salvar");
-        Player.Do("call Jogo.restart");
-        Player.Run(1);
-        Assert.Equal(0, UnityEngine.Object.FindObjectOfType<Configuracoes>().audioAtivo);
         Player.Do("call Jogo.comecarJogo 2");
         Assert.True(Scene.Logged("Definir tipo 3"));
         Assert.True(Settings.longMove && Settings.backwardMove && !Settings.greedyJump);
         Assert.Equal(Settings.Level.INTERMEDIATE, Settings.level);
+        Player.Run(0.5f);
+        Player.Do("tap 2,2");
+        Player.Do("tap 3,3");
+        Assert.True(Scene.Until(() => Scene.Shows("jogo_movimentos_1 \"1\"")));
+        Assert.False(Scene.Logged("Som:"));
+        Player.Do("call Jogo.restart");
+        Player.Run(1);
+        Assert.Equal(0, UnityEngine.Object.FindObjectOfType<Configuracoes>().audioAtivo);
+
+        // The online game's rule after an offline one: a capture into the last column crowns, as on a fresh start.
+        Player.Do("call Jogo.definirTipoJogo 3");
+        var pieces = new BoardEight().pieces;
+        pieces[5][5] = PieceType.PLAYER_1_NORMAL;
+        pieces[7][7] = PieceType.EMPTY_SQUARE;
+        new Move(5, 5, 7, 7, true).perform(pieces);
+        Assert.Equal(PieceType.PLAYER_1_KING, pieces[7][7]);
     }
 
     [Fact]

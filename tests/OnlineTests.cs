@@ -133,6 +133,8 @@ public class OnlineTests
         Player.Do("call Jogo.cancelarDesafio");
         other.Do("wait 1", "screen");
         Assert.True(other.WaitFor("_janelaDesafioCancelado"));
+        Scene.Until(() => false, 6);
+        Assert.Equal("0", UnityEngine.Object.FindObjectOfType<Jogo>()._tempoResponderDesafio.text);
 
         Player.Do("press botaoAmigos");
         Player.Do("press Cell 0");
