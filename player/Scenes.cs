@@ -23,6 +23,8 @@ public static class Scenes
         switch (name)
         {
             case "Dama": Dama(); break;
+            // The profile screen is Jogo's _telaPerfil: the game scene's objects, on top of the menu.
+            case "Perfil": Dama(); break;
             case "Menu": Fill(Add<Menu>("Menu", Canvas())); break;
             case "Basics": Basics(); break;
             case "Sequences": Add<Sequences>("Sequences", null).target = Obj("Cube", null).transform; break;

@@ -13,7 +13,7 @@ public class DemoTests
     static Transform Obj(string name) => GameObject.Find(name).transform;
 
     [Fact]
-    public void TheMenuWaitsForTheSignInThenSetsTheLevelAndLoadsTheGame()
+    public void TheMenuWaitsForTheSignInSetsTheLevelLoadsTheGameAndOpensTheProfile()
     {
         Scene.Start("Menu", 0);
         Player.Run(Player.FrameTime);
@@ -31,7 +31,7 @@ public class DemoTests
         Environment.SetEnvironmentVariable("FACEBOOK_USER", "Ana");
         try { Player.Do("call Menu.logarFacebook"); Player.Run(0.2f); }
         finally { Environment.SetEnvironmentVariable("FACEBOOK_USER", null); }
-        Assert.True(Facebook.Unity.FB.IsLoggedIn);
+        Assert.True(Scene.Until(() => Scene.Shows("_nomePerfil \"Ana\"")));
     }
 
     [Fact]
