@@ -143,13 +143,19 @@ namespace Firebase.RemoteConfig
             foreach (var p in values) defaults[p.Key] = "" + p.Value;
         }
 
+        /// <summary>Ends as a fetch over the network does: on a later frame, its continuations off the main thread.</summary>
         public static Task FetchAsync(TimeSpan cacheExpiration)
         {
-            string remote = Environment.GetEnvironmentVariable("REMOTE_CONFIG") ?? "";
-            fetched = remote.Split(';', StringSplitOptions.RemoveEmptyEntries).Select(p => p.Split('=', 2))
-                .Where(p => p.Length == 2).ToDictionary(p => p[0].Trim(), p => p[1].Trim());
-            Info.LastFetchStatus = LastFetchStatus.Success;
-            return Task.CompletedTask;
+            var done = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
+            UnityEngine.Engine.Post(() =>
+            {
+                string remote = Environment.GetEnvironmentVariable("REMOTE_CONFIG") ?? "";
+                fetched = remote.Split(';', StringSplitOptions.RemoveEmptyEntries).Select(p => p.Split('=', 2))
+                    .Where(p => p.Length == 2).ToDictionary(p => p[0].Trim(), p => p[1].Trim());
+                Info.LastFetchStatus = LastFetchStatus.Success;
+                done.SetResult();
+            });
+            return done.Task;
         }
 
         public static bool ActivateFetched() { active = fetched; return true; }

@@ -139,7 +139,7 @@ public class ExtrasTests
         Environment.SetEnvironmentVariable("REMOTE_CONFIG", "tamanho_banner=2");
         try { Scene.Start("Dama"); }
         finally { Environment.SetEnvironmentVariable("REMOTE_CONFIG", null); }
-        Assert.True(Scene.Logged("Banner 320x100"));
+        Assert.True(Scene.Until(() => Scene.Logged("Banner 320x100")));
         Assert.Equal(32, ObscuredPrefs.GetString("id_push").Length);
         Player.Do("call Jogo.convidarAmigo");
         Assert.True(Scene.Logged("Facebook: share https://play.google.com/store/apps/details?id=com.calmezo.damasbrasil"));
