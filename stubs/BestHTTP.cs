@@ -283,6 +283,7 @@ namespace UnityEngine
         public static WWW LoadFromCacheOrDownload(string url, int version) => new WWW(url);
         public static string EscapeURL(string s) => Uri.EscapeDataString(s);
         public string text => System.Text.Encoding.UTF8.GetString(bytes);
+        public void Dispose() => bytes = new byte[0];
 
         public Texture2D texture
         {

@@ -17,7 +17,7 @@ namespace Facebook.Unity
     public enum HttpMethod { GET, POST }
 
     public interface ILoginResult { string Error { get; } }
-    public interface IGraphResult { string RawResult { get; } }
+    public interface IGraphResult { string RawResult { get; } string Error { get; } }
 
     class Result : ILoginResult, IGraphResult
     {
@@ -199,14 +199,17 @@ namespace GoogleMobileAds.Api
     public class BannerView
     {
         readonly AdSize size;
+        bool destroyed;
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         public BannerView(string unitId, AdSize size, AdPosition position) { this.size = size; }
 
         public void LoadAd(AdRequest request)
         {
-            Engine.Post(() => { Debug.Log("Banner " + size); OnAdLoaded?.Invoke(this, EventArgs.Empty); });
+            Engine.Post(() => { if (destroyed) return; Debug.Log("Banner " + size); OnAdLoaded?.Invoke(this, EventArgs.Empty); });
         }
+
+        public void Destroy() => destroyed = true;
     }
 
     public class InterstitialAd
@@ -216,6 +219,7 @@ namespace GoogleMobileAds.Api
         public InterstitialAd(string unitId) { }
         public void LoadAd(AdRequest request) => Engine.Post(() => loaded = true);
         public bool IsLoaded() => loaded;
+        public void Destroy() => loaded = false;
 
         public void Show()
         {

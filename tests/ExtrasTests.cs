@@ -86,6 +86,9 @@ public class ExtrasTests
     public void TheGiftPlaysTheVideoThenCreditsFiftyCoinsAndCountsDownToTheNext()
     {
         LoggedIn();
+        Player.Do("call Jogo.restart");
+        Player.Run(Player.FrameTime);
+        Assert.True(Scene.Until(AccountTests.ProfileShown));
         Player.Do("call Presente.exibirJanelaPresente");
         Assert.True(Scene.Until(() => Scene.Shows("_boxAssistir")));
         Player.Do("call Presente.assistir");
@@ -94,6 +97,7 @@ public class ExtrasTests
         Assert.True(Scene.Until(() => Scene.Shows("_saldo \"1050\"") && Scene.Shows("_respostaPresente \"Success!\"")));
         Player.Do("call Presente.exibirJanelaPresente");
         Assert.True(Scene.Until(() => Scene.Shows("_tempoPresente \"1439:5")));
+        Assert.False(Scene.Logged("Exception"));
     }
 
     [Fact]
@@ -112,6 +116,8 @@ public class ExtrasTests
             Assert.True(Scene.Until(() => Scene.Shows("_fotoAlterar [300x300]") && Scene.Shows("_botaoSalvarFoto")));
             Player.Do("call API.enviarFoto");
             Assert.True(Scene.Until(() => Scene.Shows("_respostaFoto") && Scene.Shows("_fotoPerfil [300x300]")));
+            Player.Do("call API.escolherFoto");
+            Assert.True(Scene.Until(() => Scene.Shows("_botaoSalvarFoto")));
         }
         finally { Environment.SetEnvironmentVariable("CAMERA_FILE", null); }
         Player.Do("call Jogo.recarregarFotoPrincipal");

@@ -115,6 +115,12 @@ public class OnlineTests
 
         Player.Do("press botaoAmigos");
         Assert.True(Scene.Until(() => Scene.Shows("texto1 \"" + bia + "\"")));
+        var row = GameObject.Find("Cell 0").GetComponent<Calmezo.ScrollerView>();
+        var data = new Calmezo.ScrollerData { id = row.id, texto1 = bia, callback = row.callback };
+        row.SetData(new Calmezo.ScrollerData { imgUrl = "https://graph.facebook.com/" + row.id + "/picture", texto1 = "Carla" });
+        row.SetData(data);
+        Scene.Until(() => false, 1);
+        Assert.Contains("texto1 \"" + bia + "\"", Player.Screen());
         Player.Do("toggle 5000");
         Player.Do("press Cell 0");
         Assert.True(Scene.Until(() => Scene.Shows("_mensagemIndisponivelCredito")));

@@ -135,6 +135,17 @@ namespace Calmezo
 			RequestRewardBasedVideo();
 
 		}
+
+		void OnDestroy()
+		{
+			rewardBasedVideo.OnAdLoaded -= this.HandleRewardBasedVideoLoaded;
+			rewardBasedVideo.OnAdFailedToLoad -= this.HandleRewardBasedVideoFailedToLoad;
+			rewardBasedVideo.OnAdOpening -= this.HandleRewardBasedVideoOpened;
+			rewardBasedVideo.OnAdStarted -= this.HandleRewardBasedVideoStarted;
+			rewardBasedVideo.OnAdRewarded -= this.HandleRewardBasedVideoRewarded;
+			rewardBasedVideo.OnAdClosed -= this.HandleRewardBasedVideoClosed;
+			rewardBasedVideo.OnAdLeavingApplication -= this.HandleRewardBasedVideoLeftApplication;
+		}
 		
 		public GameObject _janelaAlterarFoto;
 		public GameObject _respostaFoto;
@@ -213,6 +224,7 @@ namespace Calmezo
 					
 					Texture2D tex2 = duplicateTexture(texCortada);
 					bytesFoto = tex2.EncodeToJPG(80);
+					Destroy(tex2);
 
 
 				}
@@ -258,9 +270,10 @@ namespace Calmezo
 			if (System.IO.File.Exists(path))
 			{
 				byte[] fileData = System.IO.File.ReadAllBytes(path);
+				loadedTexture = new Texture2D(120, 120);
 				loadedTexture.LoadImage(fileData);
 				cropImagem(this.loadedTexture);
-				_botaoSalvarFoto.SetActive(true);
+				_botaoSalvarFoto.SetActive(false);
 			}
 		}
 
@@ -353,7 +366,7 @@ namespace Calmezo
 		{
 			System.Threading.Tasks.Task fetchTask =
 				Firebase.RemoteConfig.FirebaseRemoteConfig.FetchAsync(TimeSpan.Zero);
-			return fetchTask.ContinueWith(FetchComplete);
+			return fetchTask.ContinueWith(FetchComplete, TaskScheduler.FromCurrentSynchronizationContext());
 		}
 		void FetchComplete(Task fetchTask)
 		{
@@ -413,6 +426,10 @@ namespace Calmezo
 						string appId = "unexpected_platform";
 			#endif
 
+			if (admob_bannerView != null)
+			{
+				admob_bannerView.Destroy();
+			}
 			admob_bannerView = new BannerView(appId, tamanhoBanner, AdPosition.Bottom);
 
 
@@ -483,6 +500,7 @@ namespace Calmezo
 		}
 		private void admob_InterstitialClose(object sender, EventArgs args)
 		{
+			((InterstitialAd)sender).Destroy();
 		}
 		public void intersticial_show()
 		{

@@ -118,11 +118,13 @@ namespace Calmezo
         public void SetData(ScrollerData data)
         {
 
+            StopAllCoroutines();
             ClearImage();
 
 
             if (data.imgUrl != null && data.imgUrl.Length > 0)
             {
+                carregarTextos(data);
                 StartCoroutine(LoadRemoteImage(data));
             }
             else
@@ -173,17 +175,24 @@ namespace Calmezo
             {
                                       
 
-                img1.sprite = Sprite.Create(www.texture, new Rect(0.0f, 0.0f, www.texture.width, www.texture.height), new Vector2(0, 0), img1_largura);
+                Texture2D texture = www.texture;
+                img1.sprite = Sprite.Create(texture, new Rect(0.0f, 0.0f, texture.width, texture.height), new Vector2(0, 0), img1_largura);
 
 
 
             }
 
+            www.Dispose();
             carregarTextos(data);
         }
 
         public void ClearImage()
         {
+            if (img1.sprite != imgPadrao && img1.sprite != null)
+            {
+                Destroy(img1.sprite.texture);
+                Destroy(img1.sprite);
+            }
             img1.sprite = imgPadrao;
 
         }

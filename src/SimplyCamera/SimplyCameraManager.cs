@@ -45,6 +45,7 @@ namespace SimplyCamera
 
 		void Update()
 		{
+			lock (resultQueue)
 			while (resultQueue.Count > 0)
 			{
 				resultQueue.Dequeue()();
@@ -91,7 +92,7 @@ namespace SimplyCamera
 
 		void EnqueueResult(Action resultCallback)
 		{
-			resultQueue.Enqueue(resultCallback);
+			lock (resultQueue) resultQueue.Enqueue(resultCallback);
 		}
 		#endregion
 

@@ -16,7 +16,8 @@ namespace EnhancedScrollerDemos.RemoteResourcesDemo
         public void SetData(Data data)
         {
             // The download runs as a coroutine owned by this cell, so it stops if the cell's
-            // object is disabled.
+            // object is disabled. A download still running for the cell's earlier data is stopped.
+            StopAllCoroutines();
             StartCoroutine(LoadRemoteImage(data));
         }
         public IEnumerator LoadRemoteImage(Data data)
@@ -27,7 +28,11 @@ namespace EnhancedScrollerDemos.RemoteResourcesDemo
                     yield return www;
                     // The texture must be at least imageDimensions in size; pivot is bottom-left
                     // and one unit spans the width, e.g. 128 px wide gives 128 pixels per unit.
-                    cellImage.sprite = Sprite.Create(www.texture, new Rect(0, 0, data.imageDimensions.x, data.imageDimensions.y), new Vector2(0, 0), data.imageDimensions.x);
+                    if (string.IsNullOrEmpty(www.error))
+                    {
+                        cellImage.sprite = Sprite.Create(www.texture, new Rect(0, 0, data.imageDimensions.x, data.imageDimensions.y), new Vector2(0, 0), data.imageDimensions.x);
+                    }
+                    www.Dispose();
                 }
 
         /// <summary>
