@@ -17,6 +17,7 @@ public class JanelaAmigos : MonoBehaviour {
     public GameObject _nenhumAmigo;
     private Animator anim;
     private Vector3 posicaoInicial;
+    private Tweener movimentoApostas;
     public ToggleGroup _apostas;
 
     void Start () {
@@ -29,7 +30,7 @@ public class JanelaAmigos : MonoBehaviour {
     void OnEnable () {
         // Slides the bets list to local x 400 over one second each time the window opens. With
         // SetAutoKill(false) the tween survives completion instead of being killed by DOTween.
-        _listaApostas.transform.DOLocalMoveX (400f, 1f)
+        movimentoApostas = _listaApostas.transform.DOLocalMoveX (400f, 1f)
             .SetAutoKill (false)
             .OnKill (() => {
                 Debug.Log ("move killed");
@@ -42,8 +43,9 @@ public class JanelaAmigos : MonoBehaviour {
     }
 
     void OnDisable () {
-        // Undoes the slide started in OnEnable, so the next enable tweens from the original spot
-        // again instead of starting at 400.
+        // Kills and undoes the slide started in OnEnable, so the next enable tweens from the
+        // original spot again instead of starting at 400.
+        movimentoApostas.Kill ();
         _listaApostas.transform.localPosition = posicaoInicial;
     }
 
@@ -85,9 +87,9 @@ public class JanelaAmigos : MonoBehaviour {
         List<string> photo = new List<string> ();
         List<string> username = new List<string> ();
 
-        // An empty raw response skips parsing and leaves the previous list and controller data
-        // untouched.
-        if (result.RawResult.Length == 0) {
+        // A failed request or an empty raw response skips parsing and leaves the previous list and
+        // controller data untouched.
+        if (!string.IsNullOrEmpty (result.Error) || result.RawResult.Length == 0) {
             nenhumAmigoDisponivel ();
             return;
         }
@@ -128,8 +130,12 @@ public class JanelaAmigos : MonoBehaviour {
     }
 
     public void desafiarJogador (string id, string nome, string s3, string s4) {
-        // Uses the first active toggle's name as the bet. If no toggle is on, tog is null.
+        // Uses the first active toggle's name as the bet. If no toggle is on, no bet is chosen.
         Toggle tog = _apostas.ActiveToggles ().FirstOrDefault ();
+        if (tog == null) {
+            jogo.playSom (jogo._somErro);
+            return;
+        }
         jogo.enviarDesafio (id, nome, tog.name);
     }
 

@@ -222,6 +222,11 @@ public class Jogo : MonoBehaviour
     {
         fechandoOJogo = true;
     }
+    void OnDestroy()
+    {
+        FirebaseMessaging.TokenReceived -= OnTokenReceived;
+        FirebaseMessaging.MessageReceived -= OnMessageReceived;
+    }
     public void restart()
     {
         SceneManager.LoadScene(0);
@@ -1398,7 +1403,7 @@ public class Jogo : MonoBehaviour
                     StartCoroutine("movimentoComputador");
                 }
             }
-            catch (InvalidTimeZoneException e)
+            catch (Exception e)
             {
                 Log.d("Não conseguiu voltar pro jogo!");
                 Log.d(e.Message);

@@ -135,7 +135,7 @@ public class Presente : MonoBehaviour{
     /// </summary>
     void respostaTempoPresente( HTTPRequest originalRequest, HTTPResponse response ) {
         
-        string resposta = response.DataAsText;
+        string resposta = response != null ? response.DataAsText : "erro";
 
         Debug.Log("Resposta tempo: " + resposta);
         if(resposta!="ok" && resposta!="erro") {
@@ -183,6 +183,10 @@ public class Presente : MonoBehaviour{
     void respostaColeta( HTTPRequest originalRequest, HTTPResponse response ) {
          // A non-empty "erro" means the claim was refused. Otherwise "saldo" carries the new
          // balance.
+         if (response == null) {
+             _boxColetar.SetActive(true);
+             return;
+         }
          JSONNode resposta = JSON.Parse(response.DataAsText);
         
         string erro = resposta["erro"].Value;

@@ -108,6 +108,10 @@ public class Roleta : MonoBehaviour {
 	  }
 	private void respostaColeta(HTTPRequest originalRequest, HTTPResponse response){
 
+		  if (response == null) {
+			  _botaoColetar.SetActive(true);
+			  return;
+		  }
 		  JSONNode dadosJson = JSON.Parse(response.DataAsText);
 		   var erro = dadosJson["erro"].Value;
 			

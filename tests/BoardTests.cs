@@ -116,6 +116,15 @@ public class BoardTests
         board.makeMove(new Move(2, 2, 4, 4), false);
         Assert.True(board.undo(Board.Turn.PLAYER_1));
         Assert.Equal(before, board.pieces);
+        Rules();
+        Settings.isRussianCheckers = true;
+        board = With((5, 5, P1), (6, 6, P2));
+        before = board.copyBoard();
+        var crowning = Assert.Single(board.getLegalMoves(Board.Turn.PLAYER_1));
+        crowning.perform(board.pieces);
+        Assert.Equal(K1, board.pieces[7][7]);
+        crowning.undo(board.pieces);
+        Assert.Equal(before, board.pieces);
     }
 
     [Fact]

@@ -23,6 +23,20 @@ public class ExtrasTests
 
     static Roleta Wheel(string tipo) => Engine.Objects.Select(o => o.GetComponent<Roleta>()).First(r => r != null && r._tipo == tipo);
 
+    /// <summary>A claim made while the server can't be reached offers its button again.</summary>
+    static void Unreachable(Action claim, string button)
+    {
+        string server = Environment.GetEnvironmentVariable("GAME_SERVER");
+        Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:1");
+        try
+        {
+            claim();
+            Assert.False(Scene.Shows(button));
+            Assert.True(Scene.Until(() => Scene.Shows(button)));
+        }
+        finally { Environment.SetEnvironmentVariable("GAME_SERVER", server); }
+    }
+
     static AudioClip Played() => UnityEngine.Object.FindObjectOfType<Jogo>().GetComponent<AudioSource>().lastPlayed;
 
     [Fact]
@@ -73,6 +87,7 @@ public class ExtrasTests
         Assert.True(Scene.Until(() => Scene.Shows("_botaoColetar"), 8));
         var roleta = Wheel("normal");
         Assert.Contains("_valorPremio \"" + roleta.valorPremio + "\"", Player.Screen());
+        Unreachable(() => Player.Do("call roletaGratis.coletar"), "_botaoColetar");
         Player.Do("call roletaGratis.coletar");
         Assert.True(Scene.Until(() => Scene.Shows("_saldo \"" + (1000 + roleta.valorPremio) + "\"")));
         Assert.True(Scene.Until(() => Scene.Shows("Text \"1 000 000\""), 5));
@@ -93,6 +108,7 @@ public class ExtrasTests
         Assert.True(Scene.Until(() => Scene.Shows("_boxAssistir")));
         Player.Do("call Presente.assistir");
         Assert.True(Scene.Until(() => Scene.Shows("_boxColetar")));
+        Unreachable(() => Player.Do("call Presente.coletar"), "_boxColetar");
         Player.Do("call Presente.coletar");
         Assert.True(Scene.Until(() => Scene.Shows("_saldo \"1050\"") && Scene.Shows("_respostaPresente \"Success!\"")));
         Player.Do("call Presente.exibirJanelaPresente");

@@ -115,6 +115,8 @@ public class OnlineTests
 
         Player.Do("press botaoAmigos");
         Assert.True(Scene.Until(() => Scene.Shows("texto1 \"" + bia + "\"")));
+        Player.Do("press Cell 0");
+        Assert.True(Scene.Logged("Som: _somErro") && !Scene.Logged("Exception"));
         var row = GameObject.Find("Cell 0").GetComponent<Calmezo.ScrollerView>();
         var data = new Calmezo.ScrollerData { id = row.id, texto1 = bia, callback = row.callback };
         row.SetData(new Calmezo.ScrollerData { imgUrl = "https://graph.facebook.com/" + row.id + "/picture", texto1 = "Carla" });

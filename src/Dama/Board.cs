@@ -29,7 +29,7 @@ namespace Dama
         /// <summary>
         /// The size of the Board in pixel.
         /// </summary>
-        protected internal float BOARD_SIZE = 416f;
+        protected internal float BOARD_SIZE = 420f;
 
         /// <summary>
         /// The x margin in pixel.
@@ -447,7 +447,7 @@ namespace Dama
         {
             // The row comes from x and the column from y, matching getX and getY. Margins are not
             // subtracted, so x must already be relative to the board. For example, x = 100 gives
-            // floor(100 / 416 * 8) = floor(1.92) = 1.
+            // floor(100 / 420 * 8) = floor(1.90) = 1.
             return (int)Math.Floor((x / BOARD_SIZE) * ROWS);
         }
 
@@ -469,8 +469,7 @@ namespace Dama
         internal virtual float getX(int row)
         {
             // Pixel position of the square's edge: row 2 gives 2 * 52.5 + 58.25 = 163.25. The
-            // square size times 8 is 420, not BOARD_SIZE (416), so getRow(getX(r)) can land one
-            // square off near the far edge.
+            // square size times 8 is BOARD_SIZE (420).
             return (row * SQUARE_SIZE + MARGIN_X);
         }
         

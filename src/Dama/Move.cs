@@ -22,6 +22,8 @@ namespace Dama
 
         internal bool isJustKing = false;
 
+        internal bool isCrownedInJump = false;
+
         internal bool isUndo = false;
 
 		internal List<Move> listOfMove = new List<Move> ();
@@ -206,10 +208,11 @@ namespace Dama
 				} else {
 					pieces[this.toRow][this.toCol] = PieceType.PLAYER_2_KING;
 					isJustKing = true;
-					// In Russian checkers the piece is crowned during a capture, but isJustKing is
-					// cleared. Because of this, undo will not demote it.
+					// In Russian checkers the piece is crowned during a capture and goes on capturing,
+					// so isJustKing is cleared; isCrownedInJump lets undo demote it.
 					if(Settings.isRussianCheckers && this.isJump){
 						isJustKing = false;
+						isCrownedInJump = true;
 					}
 				}
             }
@@ -227,6 +230,7 @@ namespace Dama
 					this.isJustKing = true;
 					if(Settings.isRussianCheckers && this.isJump){
 						isJustKing = false;
+						isCrownedInJump = true;
 					}
 				}
             }
@@ -258,11 +262,12 @@ namespace Dama
 				}
 			}
 				
-            // Demotes only when perform set isJustKing, so a piece that was already a king stays a
-            // king.
-            if (this.isJustKing)
+            // Demotes only when perform crowned the piece, so a piece that was already a king stays
+            // a king.
+            if (this.isJustKing || this.isCrownedInJump)
             {
                 this.isJustKing = false;
+                this.isCrownedInJump = false;
                 if (this.toCol == 0 && pieces[this.fromRow][this.fromCol] == PieceType.PLAYER_2_KING)
                 {
                     pieces[this.fromRow][this.fromCol] = PieceType.PLAYER_2_NORMAL;
