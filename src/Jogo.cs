@@ -1291,8 +1291,8 @@ public class Jogo : MonoBehaviour
                 {
                     meuTurno = Dama.Board.Turn.PLAYER_2;
                 }
-                List<object> listaOjbectJogadores = args[5] as List<object>;
-                Dictionary<string, object> _jogador = listaOjbectJogadores[0] as Dictionary<string, object>;
+                List<object> listaObjectJogadores = args[5] as List<object>;
+                Dictionary<string, object> _jogador = listaObjectJogadores[0] as Dictionary<string, object>;
                 Jogador jogador = JsonUtility.FromJson<Jogador>(_jogador.toJson());
                 jogo_nome_0.text = jogador.nome;
                 if (jogador.foto.Length > 0)
@@ -1303,7 +1303,7 @@ public class Jogo : MonoBehaviour
                 {
                     carregarFotoUsuario(jogador.facebook, jogo_foto_0);
                 }
-                _jogador = listaOjbectJogadores[1] as Dictionary<string, object>;
+                _jogador = listaObjectJogadores[1] as Dictionary<string, object>;
                 jogador = JsonUtility.FromJson<Jogador>(_jogador.toJson());
                 jogo_nome_1.text = jogador.nome;
                 if (jogador.foto.Length > 0)
@@ -1789,11 +1789,11 @@ public class Jogo : MonoBehaviour
         jogando = false;
         Log.d("@@@@@@@@@@@@@@@@ GAME OVER @@@@@@@@@@@@@@@@@");
         _dadosPartidaOnline.SetActive(false);
-        int numPlayer1NormalPieces = board.getTotalPiece(PieceType.PLAYER_1_KING) + board.getTotalPiece(PieceType.PLAYER_1_NORMAL);
-        int numPlayer2NormalPieces = board.getTotalPiece(PieceType.PLAYER_2_KING) + board.getTotalPiece(PieceType.PLAYER_2_NORMAL);
+        int numPlayer1Pieces = board.getTotalPiece(PieceType.PLAYER_1_KING) + board.getTotalPiece(PieceType.PLAYER_1_NORMAL);
+        int numPlayer2Pieces = board.getTotalPiece(PieceType.PLAYER_2_KING) + board.getTotalPiece(PieceType.PLAYER_2_NORMAL);
 
         // A draw in pieces counts as a loss, and a forced defeat always shows a loss.
-        if (!forcarDerrota && ((meuNumero == 0 && numPlayer1NormalPieces > numPlayer2NormalPieces) || (meuNumero == 1 && numPlayer2NormalPieces > numPlayer1NormalPieces)))
+        if (!forcarDerrota && ((meuNumero == 0 && numPlayer1Pieces > numPlayer2Pieces) || (meuNumero == 1 && numPlayer2Pieces > numPlayer1Pieces)))
         {
             _textoVitoria.SetActive(true);
             _textoDerrota.SetActive(false);
@@ -2130,10 +2130,10 @@ public class Jogo : MonoBehaviour
         casas = new GameObject[64];
         int _index = 0;
         float distancia = 57f;
-        float _x1 = -228.7f;
-        float _x2 = 229f;
-        float x = _x1;
-        float y = _x2;
+        float xInicial = -228.7f;
+        float yInicial = 229f;
+        float x = xInicial;
+        float y = yInicial;
         int m = 7;
         for (int row = 0; row < pieces.Length; row++)
         {
@@ -2173,7 +2173,7 @@ public class Jogo : MonoBehaviour
                 _index++;
             }
             m -= 2;
-            x = _x1;
+            x = xInicial;
             y -= distancia;
         }
         // The counters start at 12 for each side on the assumption of a standard initial 8×8

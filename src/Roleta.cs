@@ -194,7 +194,7 @@ public class Roleta : MonoBehaviour {
 
 
 
-    string formartarTempo(float secs)
+    string formatarTempo(float secs)
     {
 		
 		
@@ -216,7 +216,7 @@ public class Roleta : MonoBehaviour {
             yield return new WaitForSeconds(1);
             tempoGiroGratis--;
 
-            _tempoGiro.text = formartarTempo(tempoGiroGratis);
+            _tempoGiro.text = formatarTempo(tempoGiroGratis);
 
         }
 

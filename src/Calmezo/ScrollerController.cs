@@ -68,15 +68,15 @@ namespace Calmezo
 
         private void CellViewVisibilityChanged(EnhancedScrollerCellView cellView)
         {
-            var ticketView = cellView as ScrollerView;
+            var scrollerView = cellView as ScrollerView;
 
             if (cellView.active)
             {
-                ticketView.SetData(_data[cellView.dataIndex]);
+                scrollerView.SetData(_data[cellView.dataIndex]);
             }
             else
             {
-                ticketView.ClearImage();
+                scrollerView.ClearImage();
             }
         }
 
