@@ -97,9 +97,8 @@ public class JanelaAmigos : MonoBehaviour {
         Debug.Log (result.RawResult);
 
         var dict = MiniJSON.Json.Deserialize (result.RawResult) as Dictionary<string, object>;
-        var array = new List<object> ();
         // Throws if the response has no "data" key or if it is not a JSON array.
-        array = (List<object>) dict["data"];
+        var array = (List<object>) dict["data"];
 
         int _friendCount = array.Count;
         Calmezo.Log.d ("Found friends on FB, _friendCount ... " + _friendCount);

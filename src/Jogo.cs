@@ -1598,7 +1598,6 @@ public class Jogo : MonoBehaviour
     private void destacarPedra(int row, int col)
     {
         GameObject casa = GameObject.Find("Casa " + row + "," + col);
-        Casa script = casa.GetComponent<Casa>();
         casa.GetComponent<Animator>().Play("PedraPossivelMovimentar");
     }
 
@@ -1757,13 +1756,12 @@ public class Jogo : MonoBehaviour
 
     IEnumerator countDownJogada(int tempo)
     {
-        int tempoJogada = tempo;
         float progresso = 0;
         // Counts down from tempo to 0 inclusive, so a turn lasts tempo+1 seconds. Example: tempo
         // 30 fills 30/30 … 0/30 over 31 waits. A tempo of 0 divides 0 by 0 and gives NaN.
-        for (int delay = tempoJogada; delay >= 0; delay--)
+        for (int delay = tempo; delay >= 0; delay--)
         {
-            progresso = (float)delay / tempoJogada;
+            progresso = (float)delay / tempo;
             jogo_progresso.fillAmount = progresso;
             if (delay == 5)
             {
@@ -2134,7 +2132,6 @@ public class Jogo : MonoBehaviour
         float yInicial = 229f;
         float x = xInicial;
         float y = yInicial;
-        int m = 7;
         for (int row = 0; row < pieces.Length; row++)
         {
             for (int col = 0; col < pieces[row].Length; col++)
@@ -2172,7 +2169,6 @@ public class Jogo : MonoBehaviour
                 x += distancia;
                 _index++;
             }
-            m -= 2;
             x = xInicial;
             y -= distancia;
         }

@@ -168,7 +168,7 @@ namespace Firebase.RemoteConfig
 namespace GoogleMobileAds.Api
 {
     public class AdFailedToLoadEventArgs : EventArgs { public string Message; }
-    public class Reward : EventArgs { public string Type; public double Amount; }
+    public class Reward : EventArgs { public double Amount; }
     public enum AdPosition { Top, Bottom }
 
     public class AdSize
@@ -253,7 +253,7 @@ namespace GoogleMobileAds.Api
                 OnAdOpening?.Invoke(this, EventArgs.Empty);
                 OnAdStarted?.Invoke(this, EventArgs.Empty);
                 Debug.Log("Rewarded video played");
-                OnAdRewarded?.Invoke(this, new Reward { Type = "coins", Amount = 50 });
+                OnAdRewarded?.Invoke(this, new Reward { Amount = 50 });
                 OnAdClosed?.Invoke(this, EventArgs.Empty);
             });
         }

@@ -199,7 +199,6 @@ namespace Calmezo
 		{
 			// SHOW CROPPER
 			ImageCropper cropper = ImageCropper.Instance;
-			Texture2D tex = imagem;
 
 			ImageCropper.CropResult resultado = (bool result, Texture originalImage, Texture2D croppedImage) => 
 			{
@@ -250,7 +249,7 @@ namespace Calmezo
 			{
 				
 			};
-			cropper.Show(tex, resultado, settings, policy);
+			cropper.Show(imagem, resultado, settings, policy);
 		}
 
 		public void testeCrop()
@@ -328,8 +327,7 @@ namespace Calmezo
         }
 		void OnUploadProgress(_BestHTTP.HTTPRequest request, long uploaded, long length)
 		{
-			float p = (float)uploaded / (float)length;
-			float proz = p * 100;
+			float p = (float)uploaded / length;
 
 			_imagemProgressoFoto.fillAmount = p;
 		}
@@ -597,9 +595,7 @@ namespace Calmezo
 
 		public void HandleRewardBasedVideoRewarded(object sender, Reward args)
 		{
-			string type = args.Type;
-			double amount = args.Amount;
-			presente.concluiu(amount);
+			presente.concluiu(args.Amount);
 		}
 
 		public void HandleRewardBasedVideoLeftApplication(object sender, EventArgs args)
@@ -851,13 +847,10 @@ namespace Calmezo
 
 		public static void rank(string idJogo, string tipoRank, string tipoPartida, string idUsuario, string nome, _BestHTTP.OnRequestFinishedDelegate respostaRank)
         {
-			string platform = Application.platform.ToString();
-
 			_BestHTTP.HTTPRequest request = new _BestHTTP.HTTPRequest(new Uri(urlAPI + "/rank"), _BestHTTP.HTTPMethods.Post, respostaRank);
             request.SetHeader("Content-Type", "application/json");
 
-			Dictionary<string, object> parametrosJSON = new Dictionary<string, object>();
-			parametrosJSON = (Dictionary<string, object>)_MiniJSON.Json.Deserialize("{}");
+			Dictionary<string, object> parametrosJSON = (Dictionary<string, object>)_MiniJSON.Json.Deserialize("{}");
 			parametrosJSON["idUsuario"] = idUsuario;
 			parametrosJSON["nome"] = nome;
 			parametrosJSON["key"] = chaveApi;

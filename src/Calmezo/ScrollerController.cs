@@ -39,7 +39,6 @@ namespace Calmezo
 
         public void definirDados(SmallList<ScrollerData> dados)
         {
-            _data = new SmallList<ScrollerData>();
             _data = dados;
             scroller.ReloadData();
         }

@@ -245,12 +245,10 @@ namespace Dama
                 Move m = moveHistory[i - 1];
                 moveHistory.RemoveAt(i - 1);
 
-                // invM is the same object as m, not a copy, so setting isUndo marks the move that
-                // was stored in the history.
-                Move invM = m;
-                invM.isUndo = true;
+                // Setting isUndo marks the move that was stored in the history.
+                m.isUndo = true;
 
-                if (invM.isJump)
+                if (m.isJump)
                 {
                     i = moveHistory.Count;
                     if (i > 0)
@@ -259,7 +257,7 @@ namespace Dama
                         // If the previous entry is also a jump with the same eatenPiece value,
                         // isUndoAgain is set. The caller can use it to keep undoing the remaining
                         // steps of a chain.
-                        if ((temp.isJump) && (temp.eatenPiece == invM.eatenPiece))
+                        if ((temp.isJump) && (temp.eatenPiece == m.eatenPiece))
                         {
                             isUndoAgain = true;
                         }
@@ -268,9 +266,9 @@ namespace Dama
 
                 // Undo applies move.undo to the live pieces array. It must run after the history
                 // entry is removed so the two stay consistent.
-                makeMove(invM, true);
+                makeMove(m, true);
 
-                currentUndoMove = invM;
+                currentUndoMove = m;
 
                 return true;
             }

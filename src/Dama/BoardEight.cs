@@ -12,9 +12,8 @@ namespace Dama
         /// </summary>
         public BoardEight()
         {
-			// Only the outer array is allocated here; createBoard fills in each row. The fixed
-			// size of 8 assumes ROWS and COLS are 8.
-			this.pieces = new PieceType [8][];
+			// Only the outer array is allocated here; createBoard fills in each row.
+			this.pieces = new PieceType [ROWS][];
 			this.createBoard();
         }
 
@@ -36,7 +35,7 @@ namespace Dama
             {
                 for (int i = 0; i < ROWS; i++)
                 {
-                    pieces[i] = new PieceType[8];
+                    pieces[i] = new PieceType[COLS];
                     for (int j = 0; j < COLS; j++)
                     {
                         // With flip, pieces go on squares of unequal parity, matching the squares
@@ -69,7 +68,7 @@ namespace Dama
             {
                 for (int i = 0; i < ROWS; i++)
                 {
-                    pieces[i] = new PieceType[8];
+                    pieces[i] = new PieceType[COLS];
                     for (int j = 0; j < COLS; j++)
                     {
                         // Without flip, pieces go on squares of equal parity, the reverse of the
